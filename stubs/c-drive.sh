@@ -6,6 +6,6 @@ set -e
 exe=$(realpath "${1:-$(dirname "$0")/../bin/Debug/net48/PrismaERP_Setup.exe}")
 mkdir -p /PrismaERP/C:
 cd /PrismaERP
-[ -L 'C:\PrismaERP' ] || [ -e 'C:\PrismaERP' ] || ln -s . 'C:\PrismaERP'
+[ -e 'C:\PrismaERP' ] || ln -s . 'C:\PrismaERP'
 [ -e C:/PrismaERP ] || ln -s /PrismaERP C:/PrismaERP
 exec mono "$exe"
